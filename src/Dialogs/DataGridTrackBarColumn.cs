@@ -1,0 +1,108 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Dialogs
+{
+	/// <summary>
+	/// Grid column that edits an integer cell with a TrackBar laid over the cell's text box instead
+	/// of typing.
+	/// </summary>
+	public class DataGridTrackBarColumn : DataGridTextBoxColumn {
+		public TrackBar ColumnTrackBar;
+
+		private CurrencyManager _source = null;
+		private int _rowNum;
+		private bool _isEditing = false;
+
+		public static int _RowCount;
+		
+		public DataGridTrackBarColumn() : base() {
+			_RowCount = -1;
+			ColumnTrackBar = new TrackBar();
+			ColumnTrackBar.Height = 15;
+			// The slider range is 0 to 1000, and Edit converts the cell text to int and assigns
+			// it, so non-numeric text or a value outside this range throws there.
+			ColumnTrackBar.SetRange(0,1000);
+			ColumnTrackBar.TickStyle = TickStyle.None;
+			ColumnTrackBar.Leave += new System.EventHandler(LeaveTrackBar);
+		}
+		
+		private void HandleScroll(System.Object sender, System.EventArgs e) {
+			if (ColumnTrackBar.Visible) {
+				ColumnTrackBar.Hide();
+			}
+		}
+		
+		/// <summary>
+		/// Writes the slider value back if an edit is open, then hides the slider and detaches the
+		/// scroll handler that Edit attached.
+		/// </summary>
+		private void LeaveTrackBar(System.Object sender, System.EventArgs e) {
+			if (_isEditing) {
+				SetColumnValueAtRow(_source, _rowNum, ColumnTrackBar.Value);
+				_isEditing = false;
+				Invalidate();
+			}
+			ColumnTrackBar.Hide();
+			DataGridTableStyle.DataGrid.Scroll -= new System.EventHandler(HandleScroll);
+		}
+		
+		
+		/// <summary>
+		/// base.Edit runs first so the text box is placed on the cell bounds; the slider then takes
+		/// its parent, position and width, and the text box is hidden.
+		/// </summary>
+		protected override void Edit(CurrencyManager source, int rowNum, Rectangle bounds, bool readOnly, string instantText, bool cellIsVisible) {
+
+			if (ReadOnly) return;
+
+			// the purpose of doing this first is to compute the text bounds in the original column
+			base.Edit(source, rowNum, bounds, readOnly, instantText, cellIsVisible);
+			
+			_rowNum = rowNum;
+			_source = source;
+			
+			ColumnTrackBar.Parent = TextBox.Parent;
+			ColumnTrackBar.Location = TextBox.Location;
+			ColumnTrackBar.Size = new Size(TextBox.Size.Width, ColumnTrackBar.Size.Height);
+			TextBox.Visible = false;
+			ColumnTrackBar.Visible = true;
+
+			ColumnTrackBar.Value = System.Convert.ToInt32(TextBox.Text);			
+			
+			// While editing, any grid scroll hides the slider so it does not float over the wrong
+			// row.
+			DataGridTableStyle.DataGrid.Scroll += new System.EventHandler(HandleScroll);
+			
+			ColumnTrackBar.BringToFront();
+			ColumnTrackBar.Focus();
+		}
+		
+		protected override bool Commit(CurrencyManager dataSource,int rowNum) {
+			if (_isEditing) {
+				_isEditing = false;
+				SetColumnValueAtRow(dataSource,rowNum,ColumnTrackBar.Value);
+			}
+
+			return true;
+
+		}
+		
+		protected override void ConcedeFocus() {
+			System.Console.WriteLine("ConcedeFocus");
+			base.ConcedeFocus();
+		}
+		
+		protected override object GetColumnValueAtRow(CurrencyManager source, int rowNum) {
+			
+			object objBase = base.GetColumnValueAtRow(source, rowNum);
+			return ColumnTrackBar.Value;
+		}
+		
+		protected override void SetColumnValueAtRow(CurrencyManager source, int rowNum, object value) {
+			object objBase = value;
+			base.SetColumnValueAtRow(source, rowNum, ColumnTrackBar.Value);
+		}
+	}
+}
