@@ -62,6 +62,7 @@ namespace Dialogs
 			
 			_rowNum = rowNum;
 			_source = source;
+			_isEditing = true;
 			
 			ColumnTrackBar.Parent = TextBox.Parent;
 			ColumnTrackBar.Location = TextBox.Location;
@@ -97,7 +98,7 @@ namespace Dialogs
 		protected override object GetColumnValueAtRow(CurrencyManager source, int rowNum) {
 			
 			object objBase = base.GetColumnValueAtRow(source, rowNum);
-			return ColumnTrackBar.Value;
+			return objBase;
 		}
 		
 		protected override void SetColumnValueAtRow(CurrencyManager source, int rowNum, object value) {

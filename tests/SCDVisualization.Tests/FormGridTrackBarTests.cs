@@ -1,0 +1,31 @@
+using System.Data;
+using System.Windows.Forms;
+using Dialogs;
+using Xunit;
+
+namespace SCDVisualization.Tests
+{
+	public class FormGridTrackBarTests
+	{
+		[Fact]
+		public void GridShowsRowValuesAndCommitsSliderValue()
+		{
+			using (FormGridTrackBar form = new FormGridTrackBar())
+			{
+				form.Show();
+				DataGrid grid = (DataGrid)form.Controls[0];
+				DataTable table = (DataTable)grid.DataSource;
+				Assert.Equal(new object[] { 50, 25, 75 }, new object[] { grid[0, 1], grid[1, 1], grid[2, 1] });
+
+				DataGridTrackBarColumn column = (DataGridTrackBarColumn)grid.TableStyles[0].GridColumnStyles[1];
+				grid.CurrentCell = new DataGridCell(1, 1);
+				Assert.Equal(25, column.ColumnTrackBar.Value);
+				column.ColumnTrackBar.Value = 40;
+				grid.CurrentCell = new DataGridCell(0, 0);
+
+				Assert.Equal(40, table.Rows[1][1]);
+				Assert.Equal(40, grid[1, 1]);
+			}
+		}
+	}
+}
