@@ -141,7 +141,7 @@ namespace SCDVisualization
             Queue tmpQueue = this.recentScdFiles;
 
             // parse filename and directory
-            int n = scdFileName.LastIndexOf("\\", scdFileName.Length - 1);
+            int n = scdFileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar, scdFileName.Length - 1);
             string tmpScdFile = scdFileName.Substring(n + 1, scdFileName.Length - (n + 1));
             string tmpScdDir = scdFileName.Substring(0, n);
 
