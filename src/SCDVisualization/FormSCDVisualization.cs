@@ -699,7 +699,7 @@ namespace SCDVisualization
 				return;
 			}
 			_scdControl.UpdateFeedValue(column.Name, (string)_feedBox.SelectedItem, feedFlow);
-			ReloadGrid(null);
+			UpdateGridValues();
 			ColumnSelected(_columnList, EventArgs.Empty);
 		}
 
@@ -720,8 +720,22 @@ namespace SCDVisualization
 					_scdControl.UpdateProductECPOFFSETValue(e.ProductCutName, e.ProductCutValue);
 					break;
 			}
-			ReloadGrid(null);
+			UpdateGridValues();
 			GridCurrentCellChanged(_grid, EventArgs.Empty);
+		}
+
+		/// <summary>
+		/// Refreshes the values of the rows in place after a solve.
+		/// </summary>
+		private void UpdateGridValues()
+		{
+			ArrayList columns = GetCheckedColumns(null);
+			_scdControl.ProcessProperty(GetCheckedItems(_propertyList, null), columns);
+			// An open cell edit would keep showing the old value.
+			DataGridCell cell = _grid.CurrentCell;
+			_grid.EndEdit(_grid.TableStyles[0].GridColumnStyles[cell.ColumnNumber], cell.RowNumber, true);
+			_grid.UpdateDataTable(columns);
+			_columnPanel.Invalidate();
 		}
 
 		/// <summary>
@@ -807,7 +821,7 @@ namespace SCDVisualization
 				solveCall(column.Name);
 				if (_tabControl.SelectedTab == _simulationPage)
 				{
-					ReloadGrid(null);
+					UpdateGridValues();
 				}
 			}
 		}
