@@ -24,7 +24,6 @@ namespace SCDVisualization
 			this.MinimizeBox = false;
 			this.StartPosition = FormStartPosition.CenterParent;
 			_okButton.Text = "OK";
-			_okButton.DialogResult = DialogResult.OK;
 			_okButton.Click += new EventHandler(OkClick);
 			_cancelButton.Text = "Cancel";
 			_cancelButton.DialogResult = DialogResult.Cancel;
@@ -82,6 +81,10 @@ namespace SCDVisualization
 			field.SetBounds(136, _nextTop, 160, 20);
 			this.Controls.Add(fieldLabel);
 			this.Controls.Add(field);
+			if (this.ActiveControl == null)
+			{
+				this.ActiveControl = field;
+			}
 			_nextTop += 28;
 			PlaceButtons();
 			return field;
@@ -105,10 +108,10 @@ namespace SCDVisualization
 				{
 					MessageBox.Show(this, "\"" + box.Text + "\" is not a number.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					box.Focus();
-					this.DialogResult = DialogResult.None;
 					return;
 				}
 			}
+			this.DialogResult = DialogResult.OK;
 		}
 	}
 
@@ -157,6 +160,7 @@ namespace SCDVisualization
 		public void DisableNameTextBox()
 		{
 			_name.Enabled = false;
+			this.ActiveControl = _minValue;
 		}
 
 		public string GetName()
