@@ -491,12 +491,17 @@ namespace SCDVisualization.SCDModel
 			for (int cut = 0; cut < matrix.Column.ProductCuts.Count; cut++)
 			{
 				CProductCut productCut = (CProductCut)matrix.Column.ProductCuts[cut];
+				double heaviest = double.NaN;
 				for (int i = 0; i < matrix.MicroCuts.Length; i++)
 				{
-					if (matrix.Owners[i] == cut)
+					if (matrix.Owners[i] == cut && !(matrix.MicroCuts[i].MidBP <= heaviest))
 					{
-						productCut.EcpValue = Math.Min(Math.Max(matrix.MicroCuts[i].MidBP, productCut.EcpValueLo), productCut.EcpValueUp);
+						heaviest = matrix.MicroCuts[i].MidBP;
 					}
+				}
+				if (!double.IsNaN(heaviest))
+				{
+					productCut.EcpValue = Math.Min(Math.Max(heaviest, productCut.EcpValueLo), productCut.EcpValueUp);
 				}
 			}
 			return Solve(crudeColumn);
