@@ -776,7 +776,11 @@ namespace SCDVisualization.SCDModel
 		private static double AssayValue(CAssay assay, string propertyName, int i)
 		{
 			CMicroCutProperty property = (CMicroCutProperty)FindByName(assay.MicroCutProperties, propertyName);
-			return property != null && i < property.Values.Length ? property.Values[i] : double.NaN;
+			if (property == null)
+			{
+				return double.NaN;
+			}
+			return i < property.Values.Length ? property.Values[i] : 0;
 		}
 
 		#endregion
