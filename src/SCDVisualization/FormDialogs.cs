@@ -11,6 +11,7 @@ namespace SCDVisualization
 	/// </summary>
 	public class FormDialog : System.Windows.Forms.Form
 	{
+		protected TextBox _name;
 		private ArrayList _numberBoxes = new ArrayList();
 		private int _nextTop = 12;
 		private Button _okButton = new Button();
@@ -32,6 +33,12 @@ namespace SCDVisualization
 			this.Controls.Add(_okButton);
 			this.Controls.Add(_cancelButton);
 			PlaceButtons();
+			_name = AddTextBox("Name");
+		}
+
+		public string GetName()
+		{
+			return _name.Text;
 		}
 
 		protected TextBox AddTextBox(string label)
@@ -117,7 +124,6 @@ namespace SCDVisualization
 
 	public class FormFeed : FormDialog
 	{
-		private TextBox _name;
 		private TextBox _minValue;
 		private TextBox _maxValue;
 		private TextBox _estimatedFlow;
@@ -125,7 +131,6 @@ namespace SCDVisualization
 
 		public FormFeed() : base("Feed")
 		{
-			_name = AddTextBox("Name");
 			_minValue = AddNumberBox("Lower bound", false);
 			_maxValue = AddNumberBox("Upper bound", false);
 			_estimatedFlow = AddNumberBox("Estimated flow", false);
@@ -163,11 +168,6 @@ namespace SCDVisualization
 			this.ActiveControl = _minValue;
 		}
 
-		public string GetName()
-		{
-			return _name.Text;
-		}
-
 		public double GetMinValue()
 		{
 			return double.Parse(_minValue.Text);
@@ -191,22 +191,15 @@ namespace SCDVisualization
 
 	public class FormProperty : FormDialog
 	{
-		private TextBox _name;
 		private TextBox _minValue;
 		private TextBox _maxValue;
 		private ComboBox _blendRule;
 
 		public FormProperty(ISCDControl scdControl) : base("Add Property")
 		{
-			_name = AddTextBox("Name");
 			_minValue = AddNumberBox("Minimum", false);
 			_maxValue = AddNumberBox("Maximum", false);
 			_blendRule = AddComboBox("Blend rule", scdControl.GetBlendRules());
-		}
-
-		public string GetName()
-		{
-			return _name.Text;
 		}
 
 		public double GetMinValue()
@@ -227,37 +220,22 @@ namespace SCDVisualization
 
 	public class FormMCSlate : FormDialog
 	{
-		private TextBox _name;
-
 		public FormMCSlate() : base("Add MicroCut Slate")
 		{
-			_name = AddTextBox("Name");
-		}
-
-		public string GetName()
-		{
-			return _name.Text;
 		}
 	}
 
 	public class FormMicroCut : FormDialog
 	{
-		private TextBox _name;
 		private TextBox _mbp;
 		private TextBox _fvt;
 		private CheckBox _pureComponent;
 
 		public FormMicroCut() : base("Add MicroCut")
 		{
-			_name = AddTextBox("Name");
 			_mbp = AddNumberBox("Mid boiling point", false);
 			_fvt = AddNumberBox("FVT", false);
 			_pureComponent = AddCheckBox("Pure component");
-		}
-
-		public string GetName()
-		{
-			return _name.Text;
 		}
 
 		public double GetMBP()
@@ -278,18 +256,11 @@ namespace SCDVisualization
 
 	public class FormBlenderFeed : FormDialog
 	{
-		private TextBox _name;
 		private ComboBox _crudeType;
 
 		public FormBlenderFeed(ISCDControl scdControl) : base("Blender Feed")
 		{
-			_name = AddTextBox("Name");
 			_crudeType = AddComboBox("Crude type", scdControl.GetCrudeTypes());
-		}
-
-		public string GetName()
-		{
-			return _name.Text;
 		}
 
 		public string GetCrudeTypeString()
@@ -300,20 +271,13 @@ namespace SCDVisualization
 
 	public class FormCrudeColumn : FormDialog
 	{
-		private TextBox _name;
 		private TextBox _tag;
 		private TextBox _physicalTowerID;
 
 		public FormCrudeColumn() : base("Add Crude Column")
 		{
-			_name = AddTextBox("Name");
 			_tag = AddTextBox("Tag");
 			_physicalTowerID = AddNumberBox("Physical tower ID", true);
-		}
-
-		public string GetName()
-		{
-			return _name.Text;
 		}
 
 		public string GetTag()
@@ -329,20 +293,13 @@ namespace SCDVisualization
 
 	public class FormSplitter : FormDialog
 	{
-		private TextBox _name;
 		private TextBox _feedSourceName;
 		private ComboBox _feedSourceType;
 
 		public FormSplitter(ISCDControl scdControl) : base("Add Splitter")
 		{
-			_name = AddTextBox("Name");
 			_feedSourceName = AddTextBox("Feed source");
 			_feedSourceType = AddComboBox("Feed crude type", scdControl.GetCrudeTypes());
-		}
-
-		public string GetName()
-		{
-			return _name.Text;
 		}
 
 		public string GetFeedSourceName()

@@ -179,7 +179,7 @@ namespace SCDVisualization
 			_statusBar.Text = "Ready";
 			this.Controls.Add(_tabControl);
 			this.Controls.Add(_statusBar);
-			this.Closing += new System.ComponentModel.CancelEventHandler(FormClosing);
+			this.Closing += new System.ComponentModel.CancelEventHandler(WindowClosing);
 		}
 
 		private static Bitmap SquareImage(Color color)
@@ -446,7 +446,7 @@ namespace SCDVisualization
 			this.Close();
 		}
 
-		private void FormClosing(object sender, System.ComponentModel.CancelEventArgs e)
+		private void WindowClosing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			if (this.WindowState == FormWindowState.Normal)
 			{
