@@ -2,6 +2,9 @@ using System;
 using System.IO;
 using SCDVisualization.SCDModel;
 
+// The windows and the shared settings singleton are used from one test at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace SCDVisualization.Tests
 {
 	/// <summary>
