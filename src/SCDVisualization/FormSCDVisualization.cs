@@ -554,7 +554,7 @@ namespace SCDVisualization
 				_scdControl.BuildGrid();
 				_grid.YieldBasis = _scdModel.ScdComponent.YieldBasis;
 				_scdControl.UpdateGrid(GetCheckedColumns(null));
-				ReloadGrid(null);
+				ReloadGrid(GetCheckedColumns(null), GetCheckedItems(_propertyList, null));
 				ColumnSelected(_columnList, EventArgs.Empty);
 			}
 		}
@@ -567,15 +567,21 @@ namespace SCDVisualization
 			ArrayList columns = new ArrayList();
 			foreach (string name in GetCheckedItems(_columnList, e))
 			{
-				foreach (CCrudeColumn column in _scdModel.ScdComponent.CrudeColumns)
-				{
-					if (column.Name == name)
-					{
-						columns.Add(column);
-					}
-				}
+				columns.Add(FindColumn(name));
 			}
 			return columns;
+		}
+
+		private CCrudeColumn FindColumn(string name)
+		{
+			foreach (CCrudeColumn column in _scdModel.ScdComponent.CrudeColumns)
+			{
+				if (column.Name == name)
+				{
+					return column;
+				}
+			}
+			return null;
 		}
 
 		private static ArrayList GetCheckedItems(CheckedListBox list, ItemCheckEventArgs e)
@@ -592,12 +598,11 @@ namespace SCDVisualization
 		}
 
 		/// <summary>
-		/// Fills the property values of the checked columns and loads them into the grid.
+		/// Fills the property values of the columns and loads them into the grid.
 		/// </summary>
-		private void ReloadGrid(ItemCheckEventArgs propertyCheck)
+		private void ReloadGrid(ArrayList columns, ArrayList propertyNames)
 		{
-			ArrayList columns = GetCheckedColumns(null);
-			_scdControl.ProcessProperty(GetCheckedItems(_propertyList, propertyCheck), columns);
+			_scdControl.ProcessProperty(propertyNames, columns);
 			_grid.LoadDataTable(columns);
 			_columnPanel.Invalidate();
 		}
@@ -607,15 +612,9 @@ namespace SCDVisualization
 		/// </summary>
 		private CCrudeColumn GetSelectedColumn()
 		{
-			foreach (CCrudeColumn column in _scdModel.ScdComponent.CrudeColumns)
-			{
-				if (column.Name == (string)_columnList.SelectedItem)
-				{
-					return column;
-				}
-			}
+			CCrudeColumn selected = FindColumn((string)_columnList.SelectedItem);
 			ArrayList columns = GetCheckedColumns(null);
-			return columns.Count > 0 ? (CCrudeColumn)columns[0] : null;
+			return selected != null || columns.Count == 0 ? selected : (CCrudeColumn)columns[0];
 		}
 
 		private void ColumnItemCheck(object sender, ItemCheckEventArgs e)
@@ -626,8 +625,7 @@ namespace SCDVisualization
 			}
 			ArrayList columns = GetCheckedColumns(e);
 			_scdControl.UpdateGrid(columns);
-			_scdControl.ProcessProperty(GetCheckedItems(_propertyList, null), columns);
-			_grid.LoadDataTable(columns);
+			ReloadGrid(columns, GetCheckedItems(_propertyList, null));
 		}
 
 		private void PropertyItemCheck(object sender, ItemCheckEventArgs e)
@@ -641,7 +639,7 @@ namespace SCDVisualization
 			{
 				_grid.RemoveProperty(name);
 			}
-			ReloadGrid(e);
+			ReloadGrid(GetCheckedColumns(null), GetCheckedItems(_propertyList, e));
 		}
 
 		private void ColumnSelected(object sender, EventArgs e)
@@ -750,15 +748,13 @@ namespace SCDVisualization
 			}
 			string unit = (string)_grid.DataTableSCD.Rows[row][CSCDDataTable.ColumnName_CrudeColumn];
 			string cut = (string)_grid.DataTableSCD.Rows[row][CSCDDataTable.ColumnName_Name];
-			foreach (CCrudeColumn column in _scdModel.ScdComponent.CrudeColumns)
+			CCrudeColumn column = FindColumn(unit);
+			foreach (CProductCut productCut in column.ProductCuts)
 			{
-				foreach (CProductCut productCut in column.ProductCuts)
+				if (productCut.Name == cut)
 				{
-					if (column.Name == unit && productCut.Name == cut)
-					{
-						_simulationChart.Title = "Product cut " + cut;
-						_simulationChart.Data = _scdControl.GetProductCutChartData(column, productCut);
-					}
+					_simulationChart.Title = "Product cut " + cut;
+					_simulationChart.Data = _scdControl.GetProductCutChartData(column, productCut);
 				}
 			}
 		}

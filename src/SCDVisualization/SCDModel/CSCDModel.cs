@@ -121,7 +121,7 @@ namespace SCDVisualization.SCDModel
 
 		public int SaveAsFile(string fileName)
 		{
-			return SaveAsFileOf(fileName, _scdComponent);
+			return Write(fileName, _scdComponent);
 		}
 
 		/// <summary>
@@ -143,17 +143,7 @@ namespace SCDVisualization.SCDModel
 					}
 				}
 			}
-			return SaveAsFileOf(fileName, pruned);
-		}
-
-		private int SaveAsFileOf(string fileName, CSCDComponent component)
-		{
-			int err = Write(fileName, component);
-			if (err == NoError)
-			{
-				OnStatus("Saved " + Path.GetFileName(fileName));
-			}
-			return err;
+			return Write(fileName, pruned);
 		}
 
 		/// <summary>
@@ -236,7 +226,7 @@ namespace SCDVisualization.SCDModel
 			return NoError;
 		}
 
-		private static int Write(string fileName, CSCDComponent component)
+		private int Write(string fileName, CSCDComponent component)
 		{
 			try
 			{
@@ -249,6 +239,7 @@ namespace SCDVisualization.SCDModel
 			{
 				return (int)CSCDModelErrors.SCD_File_Save_Error;
 			}
+			OnStatus("Saved " + Path.GetFileName(fileName));
 			return NoError;
 		}
 
@@ -467,7 +458,7 @@ namespace SCDVisualization.SCDModel
 
 		public int Solve(string crudeColumn)
 		{
-			CColumnMatrix matrix = _matrix != null ? (CColumnMatrix)_matrix[crudeColumn] : null;
+			CColumnMatrix matrix = GetColumnMatrix(crudeColumn);
 			if (matrix == null)
 			{
 				return _matrix == null ? MatrixError : NotFoundError;
@@ -483,7 +474,7 @@ namespace SCDVisualization.SCDModel
 		/// </summary>
 		public int EOSolve(string crudeColumn)
 		{
-			CColumnMatrix matrix = _matrix != null ? (CColumnMatrix)_matrix[crudeColumn] : null;
+			CColumnMatrix matrix = GetColumnMatrix(crudeColumn);
 			if (matrix == null)
 			{
 				return _matrix == null ? MatrixError : NotFoundError;
@@ -587,7 +578,7 @@ namespace SCDVisualization.SCDModel
 		{
 			foreach (CCrudeColumn column in crudeColumns)
 			{
-				CColumnMatrix matrix = _matrix != null ? (CColumnMatrix)_matrix[column.Name] : null;
+				CColumnMatrix matrix = GetColumnMatrix(column.Name);
 				if (matrix == null)
 				{
 					return MatrixError;
@@ -716,6 +707,14 @@ namespace SCDVisualization.SCDModel
 			}
 		}
 
+		/// <summary>
+		/// The generated charge of the named column; null without a matrix or for an unknown column.
+		/// </summary>
+		private CColumnMatrix GetColumnMatrix(string crudeColumn)
+		{
+			return _matrix != null ? (CColumnMatrix)_matrix[crudeColumn] : null;
+		}
+
 		private static double EndPoint(object productCut)
 		{
 			return ((CProductCut)productCut).EcpValue + ((CProductCut)productCut).EcpOffsetValue;
@@ -792,7 +791,7 @@ namespace SCDVisualization.SCDModel
 		/// </summary>
 		public double[,] GetProductCutChartData(ISimulationCrudeColumn crudeColumn, ISimulationProductCut productCut)
 		{
-			CColumnMatrix matrix = _matrix != null ? (CColumnMatrix)_matrix[crudeColumn.Name] : null;
+			CColumnMatrix matrix = GetColumnMatrix(crudeColumn.Name);
 			return ChartData(matrix, matrix != null ? matrix.Column.ProductCuts.IndexOf(productCut) : -1);
 		}
 
@@ -801,7 +800,7 @@ namespace SCDVisualization.SCDModel
 		/// </summary>
 		public double[,] GetChargeStreamChartData(ISimulationCrudeColumn crudeColumn)
 		{
-			CColumnMatrix matrix = _matrix != null ? (CColumnMatrix)_matrix[crudeColumn.Name] : null;
+			CColumnMatrix matrix = GetColumnMatrix(crudeColumn.Name);
 			return ChartData(matrix, int.MinValue);
 		}
 
