@@ -604,7 +604,28 @@ namespace SCDVisualization
 		{
 			_scdControl.ProcessProperty(propertyNames, columns);
 			_grid.LoadDataTable(columns);
+			RebindGrid();
 			_columnPanel.Invalidate();
+		}
+
+		/// <summary>
+		/// Mono's DataGrid misses the rows of a bound table that was emptied and filled again, and
+		/// leaves flags set that stop it from taking a current cell after that. Binding it again with
+		/// those flags cleared makes it show and select the rows; where the fields do not exist, only
+		/// the binding is renewed.
+		/// </summary>
+		private void RebindGrid()
+		{
+			_grid.DataSource = null;
+			foreach (string name in new string[] { "setting_current_cell", "from_positionchanged_handler", "is_editing" })
+			{
+				FieldInfo field = typeof(DataGrid).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+				if (field != null)
+				{
+					field.SetValue(_grid, false);
+				}
+			}
+			_grid.DataSource = _grid.DataTableSCD;
 		}
 
 		/// <summary>

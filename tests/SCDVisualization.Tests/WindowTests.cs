@@ -79,6 +79,9 @@ namespace SCDVisualization.Tests
 				CheckedListBox properties = Field<CheckedListBox>(form, "_propertyList");
 				properties.SetItemChecked(1, true);
 				Assert.Equal("9.1", GridColumn(grid, "ARO")[1]);
+				Assert.Equal(5, grid.VisibleRowCount);
+				grid.CurrentCell = new DataGridCell(2, 6);
+				Assert.Equal(2, grid.CurrentCell.RowNumber);
 				properties.SetItemChecked(1, false);
 				Assert.False(grid.DataTableSCD.Columns.Contains("ARO"));
 				Assert.Equal(5, grid.DataTableSCD.Rows.Count);
