@@ -21,11 +21,13 @@ namespace Dialogs
 			_RowCount = -1;
 			ColumnTrackBar = new TrackBar();
 			ColumnTrackBar.Height = 15;
-			// The slider range is 0 to 1000, and Edit converts the cell text to int and assigns
-			// it, so non-numeric text or a value outside this range throws there.
+			// The slider range is 0 to 1000. Edit converts the cell text to int and assigns it, so
+			// a value outside this range throws there; text that is not a number, such as the new
+			// row's empty cell, opens the slider at its minimum.
 			ColumnTrackBar.SetRange(0,1000);
 			ColumnTrackBar.TickStyle = TickStyle.None;
 			ColumnTrackBar.Leave += new System.EventHandler(LeaveTrackBar);
+			ColumnTrackBar.ValueChanged += new System.EventHandler(TrackBarValueChanged);
 		}
 		
 		private void HandleScroll(System.Object sender, System.EventArgs e) {
@@ -34,6 +36,14 @@ namespace Dialogs
 			}
 		}
 		
+		/// <summary>
+		/// The hidden text box follows the slider, so the grid sees the row as changed and keeps a
+		/// new row that takes a value from the slider.
+		/// </summary>
+		private void TrackBarValueChanged(System.Object sender, System.EventArgs e) {
+			TextBox.Text = ColumnTrackBar.Value.ToString();
+		}
+
 		/// <summary>
 		/// Writes the slider value back if an edit is open, then hides the slider and detaches the
 		/// scroll handler that Edit attached.
@@ -70,7 +80,8 @@ namespace Dialogs
 			TextBox.Visible = false;
 			ColumnTrackBar.Visible = true;
 
-			ColumnTrackBar.Value = System.Convert.ToInt32(TextBox.Text);			
+			int value;
+			ColumnTrackBar.Value = int.TryParse(TextBox.Text, out value) ? value : ColumnTrackBar.Minimum;
 			
 			// While editing, any grid scroll hides the slider so it does not float over the wrong
 			// row.

@@ -25,6 +25,15 @@ namespace SCDVisualization.Tests
 
 				Assert.Equal(40, table.Rows[1][1]);
 				Assert.Equal(40, grid[1, 1]);
+
+				// The new row's empty slider cell opens at the minimum and its value adds a row.
+				grid.CurrentCell = new DataGridCell(3, 1);
+				Assert.Equal(0, column.ColumnTrackBar.Value);
+				column.ColumnTrackBar.Value = 60;
+				grid.CurrentCell = new DataGridCell(0, 0);
+
+				Assert.Equal(4, table.Rows.Count);
+				Assert.Equal(60, table.Rows[3][1]);
 			}
 		}
 	}
