@@ -1050,7 +1050,8 @@ namespace SCDVisualization
 		{
 			int err = (int)CSCDModelErrors.SCD_No_Error;
 			CMCSlate added = (CMCSlate)scdObject;
-			// The slate ID is reset to zero before the model sees the new slate.
+			// The slate ID is reset to zero before the model sees the new slate, which gives it an
+			// ID that no other slate has.
 			added.McSlateID = 0;
             
 			FormMCSlate mcSlate = new FormMCSlate();

@@ -46,9 +46,9 @@ namespace SCDVisualization
 			if (scdModel != null)
 			{
 				SCDVisualization.SCDModel.CSCDComponent scdComponent = scdModel.ScdComponent;
-				// The root label drops the last four characters of the file name, so "crude.scd"
-				// shows as "crude". A name shorter than four characters makes Substring throw.
-				TreeNode tnRootNode = new TreeNode(scdModel.ScdFile.Substring(0, scdModel.ScdFile.Length - 4), 0, 0);
+				// The root label is the file name without its extension, so "crude.scd" shows as
+				// "crude".
+				TreeNode tnRootNode = new TreeNode(System.IO.Path.GetFileNameWithoutExtension(scdModel.ScdFile), 0, 0);
 				
 				// Build main options branch
 				this.BuildTreeBranch(CSCDTreeView.ModelOptionsLabel, scdComponent.Options, tnRootNode);
@@ -131,7 +131,7 @@ namespace SCDVisualization
 			//if current node is a collection or is below a collection => add new node to collection
 			TreeNode tnAdd = null;
 			// A node with no Tag is treated as a collection heading, since the branch headings
-			// built above carry no Tag.
+			// built above carry no Tag; so is the parent of the current node.
 			if(tnCurrent.Tag == null)
 			{
 				//i.e. the current node is a collection node 
@@ -142,7 +142,7 @@ namespace SCDVisualization
 				//i.e. the current node is a collection node 
 				tnAdd = tnCurrent;
 			}	
-			else if(tnCurrent.Parent.Tag is ArrayList)
+			else if(tnCurrent.Parent.Tag == null || tnCurrent.Parent.Tag is ArrayList)
 			{
 				//i.e. the current node is not a collection node but the parent is
 				tnAdd = tnCurrent.Parent;

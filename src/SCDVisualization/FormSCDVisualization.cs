@@ -237,6 +237,8 @@ namespace SCDVisualization
 		public void EnableTab()
 		{
 			_simulationPage.Enabled = true;
+			// A file opened while the Simulation tab is shown fills it at once.
+			TabSelected(_tabControl, EventArgs.Empty);
 		}
 
 		public void UpdateViewStatus(string status)
@@ -390,11 +392,11 @@ namespace SCDVisualization
 				_fileMenu.MenuItems.Remove(item);
 			}
 			_recentItems.Clear();
-			int index = _recentSeparator.Index + 1;
+			// The queue keeps the newest file last; each one goes in above the older ones.
 			foreach (CScdFile scdFile in _scdControl.GetRecentFiles())
 			{
 				MenuItem item = new MenuItem(Path.Combine(scdFile.ScdDir, scdFile.ScdFile), new EventHandler(RecentFileClick));
-				_fileMenu.MenuItems.Add(index++, item);
+				_fileMenu.MenuItems.Add(_recentSeparator.Index + 1, item);
 				_recentItems.Add(item);
 			}
 		}
@@ -422,6 +424,7 @@ namespace SCDVisualization
 		private void SaveAsClick(object sender, EventArgs e)
 		{
 			_scdControl.SaveAsFile();
+			this.Text = "SCD Visualization - " + _scdModel.ScdFile;
 		}
 
 		private void SavePrunedClick(object sender, EventArgs e)
@@ -509,6 +512,24 @@ namespace SCDVisualization
 			if (added != null)
 			{
 				_treeView.AddTreeNode(added, current);
+				UpdateSimulationLists((CSCDBase)added.Tag, true);
+			}
+		}
+
+		/// <summary>
+		/// Keeps the Simulation tab's crude column and property lists in step with an object that
+		/// the tree adds to or removes from the model.
+		/// </summary>
+		private void UpdateSimulationLists(CSCDBase scdObject, bool added)
+		{
+			CheckedListBox list = scdObject is CCrudeColumn ? _columnList : scdObject is CProperty ? _propertyList : null;
+			if (list != null && added)
+			{
+				list.Items.Add(scdObject.Name, list == _columnList);
+			}
+			else if (list != null)
+			{
+				list.Items.Remove(scdObject.Name);
 			}
 		}
 
@@ -539,6 +560,7 @@ namespace SCDVisualization
 			if (current != null && current.Tag is CSCDBase)
 			{
 				_scdControl.Remove((CSCDBase)current.Tag);
+				UpdateSimulationLists((CSCDBase)current.Tag, false);
 				current.Remove();
 			}
 		}
@@ -681,10 +703,7 @@ namespace SCDVisualization
 					_feedBox.SelectedIndex = 0;
 				}
 				_columnImage.AddFeedName(feedNames, Color.Black);
-				if (column.NumPureProds > 0)
-				{
-					_columnImage.AddOverHead(CSCDDataGrid.RowNameOverhead, Color.Black);
-				}
+				_columnImage.AddOverHead(CSCDDataGrid.RowNameOverhead, Color.Black);
 				for (int i = 0; i < column.ProductCuts.Count; i++)
 				{
 					_columnImage.AddProductCut(((CProductCut)column.ProductCuts[i]).Name, CutColors[i % CutColors.Length]);

@@ -49,6 +49,13 @@ namespace SCDVisualization.Tests
 			TreeNode slate = root.Nodes[2].Nodes[0];
 			Assert.Equal(8, slate.Nodes[0].Nodes.Count);
 			Assert.Equal(new object[] { "CHG1", "Product Streams" }, new object[] { root.Nodes[7].Nodes[0].Nodes[0].Text, root.Nodes[7].Nodes[0].Nodes[1].Text });
+
+			// A file name without an extension, shorter than one, is the root's label as it is.
+			string abc = Path.Combine(Path.GetDirectoryName(model.FileName), "abc");
+			File.Copy(model.FileName, abc);
+			Assert.Equal(0, model.OpenFile(abc));
+			tree.InitializeTree(model, new ListView());
+			Assert.Equal("abc", tree.Nodes[0].Text);
 		}
 
 		[Fact]
@@ -72,6 +79,7 @@ namespace SCDVisualization.Tests
 			((CCrudeFeed)Column(model).Feeds[0]).FeedFlow = 75;
 			string copy = Path.Combine(Path.GetDirectoryName(model.FileName), "copy.scd");
 			Assert.Equal(0, model.SaveAsFile(copy));
+			Assert.Equal(new string[] { copy, "copy.scd" }, new string[] { model.FileName, model.ScdFile });
 
 			CSCDModel reopened = new CSCDModel();
 			Assert.Equal(0, reopened.OpenFile(copy));
@@ -112,6 +120,11 @@ namespace SCDVisualization.Tests
 			taken.Name = "SUL";
 			Assert.Equal((int)CSCDModelErrors.SCD_Invalid_Name, model.Add(taken, null));
 			Assert.Equal((int)CSCDModelErrors.SCD_Invalid_Name, model.Add(new CBlender(), null));
+
+			CMCSlate slate = new CMCSlate();
+			slate.Name = "NEW";
+			Assert.Equal(0, model.Add(slate, null));
+			Assert.Equal(2, slate.McSlateID);
 
 			CMicroCut microCut = new CMicroCut();
 			microCut.Name = "MC700";

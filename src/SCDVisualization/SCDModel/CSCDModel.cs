@@ -119,9 +119,18 @@ namespace SCDVisualization.SCDModel
 			return SaveAsFile(_fileName);
 		}
 
+		/// <summary>
+		/// Writes the model to the file, which becomes the model's file.
+		/// </summary>
 		public int SaveAsFile(string fileName)
 		{
-			return Write(fileName, _scdComponent);
+			int err = Write(fileName, _scdComponent);
+			if (err == NoError)
+			{
+				_fileName = fileName;
+				_scdFile = Path.GetFileName(fileName);
+			}
+			return err;
 		}
 
 		/// <summary>
@@ -261,6 +270,11 @@ namespace SCDVisualization.SCDModel
 			else if (scdObject is CMCSlate)
 			{
 				list = _scdComponent.MicroCutSlates;
+				// A new slate gets an ID above those of all other slates.
+				foreach (CMCSlate slate in list)
+				{
+					((CMCSlate)scdObject).McSlateID = Math.Max(((CMCSlate)scdObject).McSlateID, slate.McSlateID + 1);
+				}
 			}
 			else if (scdObject is CMicroCut)
 			{

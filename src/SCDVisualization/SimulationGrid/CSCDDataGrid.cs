@@ -344,7 +344,6 @@ namespace SCDVisualization.SimulationGrid
 		public void LoadDataTable(ArrayList crudeColumns)
 		{
 			int trackIdx	= 0;
-			double crudeYield = 0.0;
 
 			_dataTableSCD.BeginLoadData();
 
@@ -360,24 +359,20 @@ namespace SCDVisualization.SimulationGrid
 					if(crudeColumn.NumPureProds > 0)
 					{
 						// Overhead row ahead of the product cuts, summing the pure product yields.
+						double crudeYield = 0.0;
                         foreach(ISimulationPureProduct pureProduct in crudeColumn.PureProducts)
                         {
 							crudeYield += pureProduct.YieldValue;
                         }
-						// crudeYield is declared outside the crude-column loop. With several
-						// columns that have pure products, each overhead row shows the running
-						// total of all earlier ones. For example, with pure yields 2 and 3 in
-						// column A and 4 in column B, the overhead rows show 5 and 9.
 						_dataTableSCD.LoadProductCutRow(crudeColumn.Name, RowNameOverhead, crudeYield, double.NaN,
 							double.NaN, double.NaN, double.NaN, double.NaN, null);
 
-						// Slider 0 is always the one reused here, and it is hidden again straight
-						// away, so overhead rows have no working slider. The overhead still takes
-						// a trackIdx slot, so later rows line up with their slider index.
-						TrackBar overheadTrackBar	= AddTrackBar(0, 0,0,0);
-						trackBarColumn.AddTrackBar(0, overheadTrackBar);
+						// The overhead row takes the slider at its own index and hides it, so it
+						// has no working slider and later rows line up with their slider index.
+						TrackBar overheadTrackBar	= AddTrackBar(trackIdx, 0,0,0);
+						trackBarColumn.AddTrackBar(trackIdx, overheadTrackBar);
 
-						DisableTrackBar(0, 1);
+						DisableTrackBar(trackIdx, trackIdx + 1);
 
 						++trackIdx;
 					}
@@ -388,9 +383,10 @@ namespace SCDVisualization.SimulationGrid
 						int	minValue				= (int)productCut.EcpValueLo;
 						int	curValue				= (int)productCut.EcpValue;
 
-						// The cut point is clamped into [EcpValueLo, EcpValueUp] before it is
+						// The slider's value is clamped into [EcpValueLo, EcpValueUp] before it is
 						// given to TrackBar.Value, which throws if the value is outside
-						// Minimum..Maximum. The casts to int truncate, so 349.9 becomes 349.
+						// Minimum..Maximum. The casts to int truncate, so 349.9 becomes 349. The
+						// ECP cell shows the cut's own EcpValue.
 						if (curValue > maxValue)
 						{
 							curValue = maxValue;
@@ -400,38 +396,19 @@ namespace SCDVisualization.SimulationGrid
 							curValue = minValue;
 						}
 
-						// Initialize with bottom product cut.
-						if (trackIdx == 0)
-						{
-							 _dataTableSCD.LoadProductCutRow(crudeColumn.Name, productCut.Name, 
-								 productCut.YieldValue,
-                                 productCut.SpgValue, double.NaN,
-                                 double.NaN,
-                                 double.NaN,
-                                 double.NaN,
-								 productCut.PropertyValues);
+						 _dataTableSCD.LoadProductCutRow(crudeColumn.Name, productCut.Name, 
+							 productCut.YieldValue,
+							 productCut.SpgValue, 
+							 productCut.EcpValue,
+							 productCut.SitopValue,
+							 productCut.SibotValue,
+							 productCut.EcpOffsetValue,
+							 productCut.PropertyValues);
 
-							 TrackBar trackBar			= AddTrackBar(0, 0,0,0);
-							 trackBarColumn.AddTrackBar(0, trackBar);
-
-							 DisableTrackBar(0, 1);
-						}
-						else
-						{	
-							 _dataTableSCD.LoadProductCutRow(crudeColumn.Name, productCut.Name, 
-								 productCut.YieldValue,
-								 productCut.SpgValue, 
-								 curValue,
-								 productCut.SitopValue,
-								 productCut.SibotValue,
-								 productCut.EcpOffsetValue,
-								 productCut.PropertyValues);
-
-							 // The slider index equals the table row number. trackBar1_Scroll and
-							 // TrackBarValueChanged rely on this to find the row to edit.
-							 TrackBar trackBar			= AddTrackBar(trackIdx, maxValue, minValue, curValue);
-							 trackBarColumn.AddTrackBar(trackIdx, trackBar);
-						}
+						 // The slider index equals the table row number. trackBar1_Scroll and
+						 // TrackBarValueChanged rely on this to find the row to edit.
+						 TrackBar trackBar			= AddTrackBar(trackIdx, maxValue, minValue, curValue);
+						 trackBarColumn.AddTrackBar(trackIdx, trackBar);
 
 						++trackIdx;
 					}
@@ -460,7 +437,6 @@ namespace SCDVisualization.SimulationGrid
 		public void UpdateDataTable(ArrayList crudeColumns)
 		{
 			int trackIdx	= 0;
-			double crudeYield = 0.0;
 
 			// The rows are not cleared here. LoadProductCutRow is trusted to merge the rows, and
 			// the sliders are reused by index exactly as in LoadDataTable.
@@ -476,6 +452,7 @@ namespace SCDVisualization.SimulationGrid
 					if(crudeColumn.NumPureProds > 0)
 					{
 						// Overhead row ahead of the product cuts, summing the pure product yields.
+						double crudeYield = 0.0;
                         foreach(ISimulationPureProduct pureProduct in crudeColumn.PureProducts)
                         {
 							crudeYield += pureProduct.YieldValue;
@@ -483,10 +460,10 @@ namespace SCDVisualization.SimulationGrid
 						_dataTableSCD.LoadProductCutRow(crudeColumn.Name, RowNameOverhead, crudeYield, double.NaN,
 							double.NaN, double.NaN, double.NaN, double.NaN, null);
 
-						TrackBar overheadTrackBar = AddTrackBar(0, 0, 0, 0);
-						trackBarColumn.AddTrackBar(0, overheadTrackBar);
+						TrackBar overheadTrackBar = AddTrackBar(trackIdx, 0, 0, 0);
+						trackBarColumn.AddTrackBar(trackIdx, overheadTrackBar);
 
-						DisableTrackBar(0, 1);
+						DisableTrackBar(trackIdx, trackIdx + 1);
 
 						++trackIdx;
 					}
@@ -506,36 +483,17 @@ namespace SCDVisualization.SimulationGrid
 							curValue = minValue;
 						}
 
-						// Initialize with bottom product cut.
-						if (trackIdx == 0)
-						{
-							_dataTableSCD.LoadProductCutRow(crudeColumn.Name, productCut.Name, 
-								productCut.YieldValue,
-								productCut.SpgValue, double.NaN,
-								double.NaN,
-								double.NaN,
-								double.NaN,
-								productCut.PropertyValues);
+						_dataTableSCD.LoadProductCutRow(crudeColumn.Name, productCut.Name, 
+							productCut.YieldValue,
+							productCut.SpgValue, 
+							productCut.EcpValue,
+							productCut.SitopValue,
+							productCut.SibotValue,
+							productCut.EcpOffsetValue,
+							productCut.PropertyValues);
 
-							 TrackBar trackBar			= AddTrackBar(0, 0,0,0);
-							 trackBarColumn.AddTrackBar(0, trackBar);
-
-							 DisableTrackBar(0, 1);
-						}
-						else
-						{	
-							_dataTableSCD.LoadProductCutRow(crudeColumn.Name, productCut.Name, 
-								productCut.YieldValue,
-								productCut.SpgValue, 
-								curValue,
-								productCut.SitopValue,
-								productCut.SibotValue,
-								productCut.EcpOffsetValue,
-								productCut.PropertyValues);
-
-							 TrackBar trackBar			= AddTrackBar(trackIdx, maxValue, minValue, curValue);
-							 trackBarColumn.AddTrackBar(trackIdx, trackBar);
-						}
+						 TrackBar trackBar			= AddTrackBar(trackIdx, maxValue, minValue, curValue);
+						 trackBarColumn.AddTrackBar(trackIdx, trackBar);
 
 						++trackIdx;
 					}

@@ -280,16 +280,17 @@ namespace SCDVisualization.SimulationGrid
                 Columns[i].ReadOnly = false;
             }
 
-            // Create the cut row if it doesn't already exist
-            if (Rows.Contains(name))
+            // Create the cut row of this unit if it doesn't already exist
+            if (Rows.Contains(new object[] { crudeColumn, name }))
             {
-                curRow = Rows.Find(name);
+                curRow = Rows.Find(new object[] { crudeColumn, name });
             }
             else
             {
                 curRow = NewRow();
-                // The name is set before the row is added because the key column does not allow
-                // null.
+                // The unit and name are set before the row is added because the key columns do
+                // not allow null.
+                curRow[ColumnName_CrudeColumn] = crudeColumn;
                 curRow[ColumnName_Name] = name;
                 Rows.Add(curRow);
             }
@@ -394,10 +395,10 @@ namespace SCDVisualization.SimulationGrid
             curColumn = Columns.Add(ColumnName_Name, System.Type.GetType("System.String"));
             curColumn.ReadOnly = true;
 
-            //Assume cut names are the primary key (if this isn't a primary key anymore, need to update code on the ProductGrid as it uses the primary key)
+            //Unit and cut name are the primary key (if this isn't a primary key anymore, need to update code on the ProductGrid as it uses the primary key)
             curColumn.AllowDBNull = false;
-            // Rows.Contains and Rows.Find in LoadProductCutRow depend on this single key column.
-            this.PrimaryKey = new DataColumn[] { curColumn };
+            // Rows.Contains and Rows.Find in LoadProductCutRow depend on these two key columns.
+            this.PrimaryKey = new DataColumn[] { Columns[ColumnName_CrudeColumn], curColumn };
             
             curColumn = Columns.Add(ColumnName_Yield, System.Type.GetType("System.String"));
             curColumn.ReadOnly = true;
