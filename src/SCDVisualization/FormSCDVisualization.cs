@@ -224,6 +224,9 @@ namespace SCDVisualization
 		public void ClearGrid()
 		{
 			_simulationPage.Enabled = false;
+			// An open cell edit would stay on the emptied grid.
+			DataGridCell cell = _grid.CurrentCell;
+			_grid.EndEdit(_grid.TableStyles[0].GridColumnStyles[cell.ColumnNumber], cell.RowNumber, true);
 			_grid.ClearProperties();
 			_grid.InitializeGrid();
 			_columnList.Items.Clear();

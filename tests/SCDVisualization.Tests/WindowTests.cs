@@ -2,6 +2,7 @@ using System.Collections;
 using System.Data;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using SCDVisualization.SCDModel;
@@ -177,6 +178,13 @@ namespace SCDVisualization.Tests
 				Assert.Equal(5, Field<CSCDDataGrid>(form, "_grid").DataTableSCD.Rows.Count);
 				MenuItem fileMenu = Field<MenuItem>(form, "_fileMenu");
 				Assert.Equal(second, fileMenu.MenuItems[Field<MenuItem>(form, "_recentSeparator").Index + 1].Text);
+
+				// Close ends an open cell edit: no edit box of the closed file's grid stays.
+				CSCDDataGrid grid = Field<CSCDDataGrid>(form, "_grid");
+				grid.CurrentCell = new DataGridCell(2, 6);
+				Assert.Contains(grid.Controls.Cast<Control>(), control => control is TextBox && control.Visible);
+				Field<MenuItem>(form, "_closeItem").PerformClick();
+				Assert.DoesNotContain(grid.Controls.Cast<Control>(), control => control is TextBox && control.Visible);
 			}
 		}
 	}
