@@ -28,6 +28,8 @@ namespace SCDVisualization {
         string overHeadName = null;
         string feedName = null;
         CImagePositioner productCutImagePos = new CImagePositioner();
+        // One box image, with its pen, brush and font, serves every draw.
+        CProductCutImage productCutImage = new CProductCutImage();
         public CColumnImage() {
 			columnHeightRatio = 0.5;
 			columnHWRatio = 4;
@@ -127,7 +129,7 @@ namespace SCDVisualization {
 			if (productCutCount > 0 ) {
 
 				// let space between 2 image be 0.75*
-				int imageHeight = (int) (columnHeight/(productCutCount + (productCutCount -1)*imageSpaceRatio));
+				int imageHeight = (int) ((int)(currentPanelHeight*columnHeightRatio)/(productCutCount + (productCutCount -1)*imageSpaceRatio));
 				int imageWidth = imageHeight;
 				double dwRatio = Convert.ToDouble(imageWidth)/Convert.ToDouble(columnWidth);
 				// Caps square boxes at 0.8 of the column width: width 50 turns 44 into 40.
@@ -136,7 +138,7 @@ namespace SCDVisualization {
 				}
 
 				// Shrinks the column to fit the boxes exactly, for example 3*40 + 2*30 = 180. The
-				// value stays until CurrentPanelHeight is set again.
+				// boxes above are sized from the panel height, so the next draw starts afresh.
 				columnHeight = (int) (productCutCount*imageHeight + ( (productCutCount -1)*(imageSpaceRatio*imageHeight)));
 
 				int leftMargin = (int) ((currentPanelWidth - columnWidth)*0.25);
@@ -157,7 +159,6 @@ namespace SCDVisualization {
 				g.DrawArc( blackPen, leftMargin, topMargin + columnHeight - overHeadHeight, columnWidth, bottomEllypseHeight, 0, 180 )	;
 
 				// draw images
-				CProductCutImage productCutImage = new CProductCutImage();
 				productCutImage.ImageHeight = imageHeight;
 				productCutImage.ImageWidth = imageWidth;
 				productCutImage.ColumnWidth = columnWidth;

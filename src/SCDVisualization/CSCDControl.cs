@@ -319,14 +319,24 @@ namespace SCDVisualization
 			return added;
 		}
 
-		public void Exclude( CSCDBase scdObject )
+		public int Exclude( CSCDBase scdObject )
 		{
 			int err = this._scdModel.Exclude( scdObject );
+			if( err != (int)CSCDModelErrors.SCD_No_Error )
+			{
+				this.showErrorMessage( "Failed to exclude object.  Error code = " + err.ToString(), "Exclude Error" );
+			}
+			return err;
 		}
 
-		public void Remove( CSCDBase scdObject )
+		public int Remove( CSCDBase scdObject )
 		{		
 			int err = this._scdModel.Remove( scdObject );
+			if( err != (int)CSCDModelErrors.SCD_No_Error )
+			{
+				this.showErrorMessage( "Failed to remove object.  Error code = " + err.ToString(), "Remove Error" );
+			}
+			return err;
 		}
 
 		public void BuildGrid()
@@ -720,12 +730,9 @@ namespace SCDVisualization
 					tnCurrent.Tag is CMCSlate ||
 					tnCurrent.Tag is CMicroCut ||
 					tnCurrent.Tag is CAssay ||
-					tnCurrent.Tag is CMicroCutProperty ||
 					tnCurrent.Tag is CChargeFeed ||
 					tnCurrent.Tag is CBlender ||
 					tnCurrent.Tag is CCrudeColumn ||
-					tnCurrent.Tag is CPureProduct ||
-					tnCurrent.Tag is CProductCut ||
 					tnCurrent.Tag is CSplitter )
 				{
 					add = true;

@@ -560,9 +560,8 @@ namespace SCDVisualization
 		private void RemoveClick(object sender, EventArgs e)
 		{
 			TreeNode current = _treeView.SelectedNode;
-			if (current != null && current.Tag is CSCDBase)
+			if (current != null && current.Tag is CSCDBase && _scdControl.Remove((CSCDBase)current.Tag) == (int)CSCDModelErrors.SCD_No_Error)
 			{
-				_scdControl.Remove((CSCDBase)current.Tag);
 				UpdateSimulationLists((CSCDBase)current.Tag, false);
 				current.Remove();
 			}

@@ -63,7 +63,7 @@ namespace SCDVisualization
 		void BuildContextMenu(TreeNode tnCurrent);
 		TreeNode Add(TreeNode tnCurrent, TreeNode tnParent);
 		int Edit(ref TreeNode tnCurrent, TreeNode tnParent);
-		void Remove(CSCDBase scdObject);
+		int Remove(CSCDBase scdObject);
 		void SetConfigState(int configState, ref TreeNode tnCurrent);
 
 		void BuildGrid();

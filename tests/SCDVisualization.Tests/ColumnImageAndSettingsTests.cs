@@ -21,8 +21,7 @@ namespace SCDVisualization.Tests
 			return false;
 		}
 
-		[Fact]
-		public void ColumnImageDrawsFeedOverheadAndCuts()
+		private static CColumnImage NewColumn()
 		{
 			CColumnImage column = new CColumnImage();
 			column.CurrentPanelHeight = 400;
@@ -30,19 +29,48 @@ namespace SCDVisualization.Tests
 			column.AddFeedName("ARAB", Color.Orange);
 			column.AddOverHead("Overhead", Color.Lime);
 			column.AddProductCut("NAPHTHA", Color.Blue);
+			return column;
+		}
+
+		private static Bitmap Draw(CColumnImage column)
+		{
+			Bitmap image = new Bitmap(300, 400);
+			using (Graphics g = Graphics.FromImage(image))
+			{
+				g.Clear(Color.White);
+				column.Draw(g, 0, 0);
+			}
+			return image;
+		}
+
+		[Fact]
+		public void ColumnImageDrawsFeedOverheadAndCuts()
+		{
+			CColumnImage column = NewColumn();
 			column.AddProductCut("KERO", Color.Red);
 			column.AddProductCut("RESID", Color.Magenta);
 
-			using (Bitmap image = new Bitmap(300, 400))
+			using (Bitmap image = Draw(column))
 			{
-				using (Graphics g = Graphics.FromImage(image))
-				{
-					g.Clear(Color.White);
-					column.Draw(g, 0, 0);
-				}
 				foreach (Color color in new Color[] { Color.Black, Color.Orange, Color.Lime, Color.Blue, Color.Red, Color.Magenta })
 				{
 					Assert.True(HasColor(image, color), color.Name);
+				}
+
+				// A column drawn with one cut and then given two more draws as a new one does.
+				CColumnImage grown = NewColumn();
+				Draw(grown).Dispose();
+				grown.AddProductCut("KERO", Color.Red);
+				grown.AddProductCut("RESID", Color.Magenta);
+				using (Bitmap regrown = Draw(grown))
+				{
+					for (int x = 0; x < image.Width; x++)
+					{
+						for (int y = 0; y < image.Height; y++)
+						{
+							Assert.Equal(image.GetPixel(x, y), regrown.GetPixel(x, y));
+						}
+					}
 				}
 			}
 		}

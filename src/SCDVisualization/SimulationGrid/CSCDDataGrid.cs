@@ -227,6 +227,7 @@ namespace SCDVisualization.SimulationGrid
 					// A width the user set earlier, keyed by header text, overrides the automatic
 					// size, so it survives rebuilding the columns.
 					colStyle.Width = (int)_columnWidths[colStyle.HeaderText];
+					g.Dispose();
 				}
 				else
 				{
@@ -276,8 +277,6 @@ namespace SCDVisualization.SimulationGrid
 							}							
 						}
 					}
-					// The Graphics object is disposed only on the branch that measures text. When
-					// a stored width is used, it is not disposed.
 					g.Dispose();
 
 					// Add Padding to maxColWidth
@@ -822,10 +821,13 @@ namespace SCDVisualization.SimulationGrid
 
 					// reset the previous value
 					DataGridCell cell = CurrentCell;
-					// GetEmbeddedTextBox returns null unless the box was modified. This reset
-					// relies on the NaN value having come from a typed edit in the current cell.
+					// GetEmbeddedTextBox returns null unless the box was modified: the NaN value
+					// may come from a cell that the mouse has left, and then nothing is reset here.
 					TextBox textBox				= GetEmbeddedTextBox(cell.ColumnNumber);
-					textBox.Text				= this[cell].ToString();
+					if (textBox != null)
+					{
+						textBox.Text			= this[cell].ToString();
+					}
 
 					_hasProductValueChanged = false;
 					_productArgs = null;
