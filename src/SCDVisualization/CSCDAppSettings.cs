@@ -242,7 +242,7 @@ namespace SCDVisualization
             return Count;
         }
 
-        //---------- this 2 ----------
+        //---------- this[int] ----------
         public CScdFile this[int index]
         {
             get
@@ -276,7 +276,7 @@ namespace SCDVisualization
         public CScdFile()
         {
         }
-        //---------- ScdFile x2 ----------
+        //---------- ScdFile XmlElement ----------
         [System.Xml.Serialization.XmlElement]
         public string ScdFile
         {
@@ -290,7 +290,7 @@ namespace SCDVisualization
             }
         }
 
-        //---------- ScdDir x2 ----------
+        //---------- ScdDir XmlElement ----------
         [System.Xml.Serialization.XmlElement]
         public string ScdDir
         {
@@ -312,7 +312,7 @@ namespace SCDVisualization
         /// </summary>
         static CSCDAppSettings singleton;
 
-        //---------- Singleton x2 ----------
+        //---------- Singleton ----------
         [System.Xml.Serialization.XmlIgnore]
         public static CSCDAppSettings Singleton
         {
