@@ -107,13 +107,10 @@ namespace Dialogs
 		}
 		
 		protected override object GetColumnValueAtRow(CurrencyManager source, int rowNum) {
-			
-			object objBase = base.GetColumnValueAtRow(source, rowNum);
-			return objBase;
+			return base.GetColumnValueAtRow(source, rowNum);
 		}
 		
 		protected override void SetColumnValueAtRow(CurrencyManager source, int rowNum, object value) {
-			object objBase = value;
 			base.SetColumnValueAtRow(source, rowNum, ColumnTrackBar.Value);
 		}
 	}

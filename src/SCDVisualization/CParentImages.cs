@@ -195,10 +195,9 @@ namespace SCDVisualization {
 				else {
 					// The first cut also draws the overhead and the last draws the feed; middle
 					// cuts get a connector to the box above.
-					int iCount = productCutCount;
 					int topProductIndex = 0;
-					int bottomProductIndex = iCount - 1;
-					for (int i=0; i<iCount; i++) {
+					int bottomProductIndex = productCutCount - 1;
+					for (int i=0; i<productCutCount; i++) {
 						if (i == topProductIndex) {
 							productCutImage.drawTop( g, productCutImagePos.CurX, productCutImagePos.CurY, (string) productCutNames[i],
 								(Pen) productCutPens[i], (Brush) productCutBrushes[i],
@@ -560,9 +559,8 @@ namespace SCDVisualization {
 
 		// draw arrow head with pen arrowPen at point x2,y2 with arm length armLength.
 		private void DrawArrow(Graphics g, Pen arrowPen, int x2, int y2, int armLength) {
-			int x3 = armLength;
-			g.DrawLine( arrowPen, x2, y2, x2-x3, y2-armLength );
-			g.DrawLine( arrowPen, x2, y2, x2-x3, y2+armLength);
+			g.DrawLine( arrowPen, x2, y2, x2-armLength, y2-armLength );
+			g.DrawLine( arrowPen, x2, y2, x2-armLength, y2+armLength);
 		}
 	}
 }

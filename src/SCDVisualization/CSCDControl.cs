@@ -227,7 +227,7 @@ namespace SCDVisualization
 					// tree node.
 					if( err == (int)CSCDModelErrors.SCD_No_Error && scdObject.Name != null )
 					{
-						added = ((CChargeFeed)scdObject).CreateTreeNode();
+						added = scdObject.CreateTreeNode();
 					}
 				}
 				else if( scdObject is CProperty )
@@ -236,7 +236,7 @@ namespace SCDVisualization
 					err = this.AddProperty( ref scdObject );
 					if( err == (int)CSCDModelErrors.SCD_No_Error && scdObject.Name != null )
 					{
-						added = ((CProperty)scdObject).CreateTreeNode();
+						added = scdObject.CreateTreeNode();
 					}
 				}
 				else if( scdObject is CMCSlate )
@@ -245,7 +245,7 @@ namespace SCDVisualization
 					err = this.AddMCSlate( ref scdObject );
 					if( err == (int)CSCDModelErrors.SCD_No_Error && scdObject.Name != null )
 					{
-						added = ((CMCSlate)scdObject).CreateTreeNode();
+						added = scdObject.CreateTreeNode();
 					}
 				}
 				else if( scdObject is CMicroCut )
@@ -255,7 +255,7 @@ namespace SCDVisualization
 					err = this.AddMicroCut( mcSlate, ref scdObject );
 					if( err == (int)CSCDModelErrors.SCD_No_Error && scdObject.Name != null )
 					{
-						added = ((CMicroCut)scdObject).CreateTreeNode();
+						added = scdObject.CreateTreeNode();
 					}
 				}
 				else if( scdObject is CAssay )
@@ -264,7 +264,7 @@ namespace SCDVisualization
 					err = this.AddAssay( ref scdObject );
 					if( err == (int)CSCDModelErrors.SCD_No_Error && scdObject.Name != null )
 					{
-						added = ((CAssay)scdObject).CreateTreeNode();
+						added = scdObject.CreateTreeNode();
 					}
 				}
 				else if( scdObject is CBlender )
@@ -273,7 +273,7 @@ namespace SCDVisualization
 					err = this.AddBlender( ref scdObject );
 					if( err == (int)CSCDModelErrors.SCD_No_Error && scdObject.Name != null )
 					{
-						added = ((CBlender)scdObject).CreateTreeNode();
+						added = scdObject.CreateTreeNode();
 					}
 				}
 				else if( scdObject is CCrudeColumn )
@@ -282,7 +282,7 @@ namespace SCDVisualization
 					err = this.AddCrudeColumn( ref scdObject );
 					if( err == (int)CSCDModelErrors.SCD_No_Error && scdObject.Name != null )
 					{
-						added = ((CCrudeColumn)scdObject).CreateTreeNode();
+						added = scdObject.CreateTreeNode();
 					}
 				}
 				else if( scdObject is CSplitter )
@@ -291,7 +291,7 @@ namespace SCDVisualization
 					err = this.AddSplitter( ref scdObject );
 					if( err == (int)CSCDModelErrors.SCD_No_Error && scdObject.Name != null )
 					{
-						added = ((CSplitter)scdObject).CreateTreeNode();
+						added = scdObject.CreateTreeNode();
 					}
 				}
 				else if( scdObject is CFeed && scdParent != null && scdParent is CBlender )
@@ -300,7 +300,7 @@ namespace SCDVisualization
 					err = this.AddBlenderFeed( ref scdObject, scdParent );
 					if( err == (int)CSCDModelErrors.SCD_No_Error && scdObject.Name != null )
 					{
-						added = ((CFeed)scdObject).CreateTreeNode();
+						added = scdObject.CreateTreeNode();
 					}
 				}
 
@@ -663,11 +663,10 @@ namespace SCDVisualization
 
 		private void OpenSCDAppSettings()
 		{
-			string hostname = this._appFileName;
 			// The settings object is a shared singleton, so every holder of it sees the same
 			// recent files and window layout.
 			this._scdAppSettings = CParentSCDSettings.Singleton;
-			this._scdAppSettings.Load( hostname );
+			this._scdAppSettings.Load( this._appFileName );
 		}
 
 		private void AddToRecentFiles( string scdFileName )
@@ -1174,7 +1173,7 @@ namespace SCDVisualization
 				added.FeedTypeID2String = prop.GetCrudeTypeString();
 
 				// Model Call
-				err = this._scdModel.Add( added, (CBlender)scdParent );
+				err = this._scdModel.Add( added, scdParent );
 			}
 			prop.Close();
 			return err;

@@ -159,7 +159,7 @@ namespace SCDVisualization.SimulationGrid
 			{
 				for (int i=0; i < _propertyNames.Count; i++)
 				{
-					DataGridColumnStyle customPropertyColumn			= new DataGridReadOnlyTextBoxColumn();;
+					DataGridColumnStyle customPropertyColumn			= new DataGridReadOnlyTextBoxColumn();
 					customPropertyColumn.MappingName					= (string)_propertyNames[i];
 					customPropertyColumn.HeaderText						= (string)_propertyNames[i];
 					customPropertyColumn.Width							= ColumnWidth;
@@ -790,7 +790,7 @@ namespace SCDVisualization.SimulationGrid
 
 				// The box is returned only when the user has modified it, so text set from code is
 				// not treated as a user edit.
-				if ((columnStyle).TextBox.Modified)
+				if (columnStyle.TextBox.Modified)
 				{
 					embeddedTextBox		= columnStyle.TextBox;
 				}

@@ -133,8 +133,6 @@ namespace SCDVisualization.SimulationGrid
 
         public void AddTrackBar(int rowNum, TrackBar curTrackBar)
         {
-            DataGrid _myGrid = this.DataGridTableStyle.DataGrid;
-
             // An existing slot is replaced. Otherwise the bar is appended at the end whatever
             // rowNum is, so bars must be added in row order for index and row to match.
             if (_trackBars.Count > rowNum)
